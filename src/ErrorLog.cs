@@ -171,7 +171,7 @@ namespace MineRia
                 {
                     // Compares whole dates, so a file last written at any time on FileTime's day
                     // is kept.
-                    if (fi.LastWriteTime.Date < FileTime)
+                    if (fi.LastWriteTime.Date < FileTime.Date)
                     {
                         // delete file
                         try

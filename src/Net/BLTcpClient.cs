@@ -289,7 +289,9 @@ namespace MineRia.Net
 					
 						if (Client.Connected)
 						{
-							// see if SSL options enabled
+							// see if SSL options enabled; the read thread keeps off the stream until
+							// the login is done
+							lock (receiveLock)
 							if (!string.IsNullOrEmpty(Username))
 							{
 								// start SSL
@@ -434,28 +436,31 @@ namespace MineRia.Net
 			{
 				while (true)
 				{
-					TcpClient client = Client;
-					Stream stream = (client != null && client.Connected) ? GetStream() : null;
-					// Poll says "readable" with zero bytes available when the peer has closed the
-					// connection, so this ends the reader.
-					if (client != null && client.Connected && client.Client.Poll(1, SelectMode.SelectRead) && (client.Client.Available == 0))
+					lock (receiveLock)
 					{
-						//Disconnected from server
-						break;
-					}
-
-					//check to see if there is data waiting to be read
-					if (client != null && client.Connected && client.Client.Available > 0)
-					{
-						int count = stream.Read(buffer, 0, buffer.Length);
-
-						//read data
-						if (count > 0 && DataAvailable != null)
+						TcpClient client = Client;
+						Stream stream = (client != null && client.Connected) ? GetStream() : null;
+						// Poll says "readable" with zero bytes available when the peer has closed the
+						// connection, so this ends the reader.
+						if (client != null && client.Connected && client.Client.Poll(1, SelectMode.SelectRead) && (client.Client.Available == 0))
 						{
-							var data = new byte[count];
-							Array.Copy(buffer, data, count);
+							//Disconnected from server
+							break;
+						}
 
-							DataAvailable(this, new DataAvailableEventArgs { Data = data });
+						//check to see if there is data waiting to be read
+						if (client != null && client.Connected && client.Client.Available > 0)
+						{
+							int count = stream.Read(buffer, 0, buffer.Length);
+
+							//read data
+							if (count > 0 && DataAvailable != null)
+							{
+								var data = new byte[count];
+								Array.Copy(buffer, data, count);
+
+								DataAvailable(this, new DataAvailableEventArgs { Data = data });
+							}
 						}
 					}
 					// Waits up to sleepInterval ms (100) between polls; a signal from Dispose ends
