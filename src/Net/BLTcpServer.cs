@@ -54,6 +54,7 @@ namespace MineRia.Net
 			// Only the first call starts a thread; later calls return true and start nothing.
 			if (mthrServer == null)
 			{
+				abortEvent.Reset();
 				mthrServer = new Thread(Listen);
 				mthrServer.IsBackground = true;
 				mthrServer.Start();
@@ -123,6 +124,7 @@ namespace MineRia.Net
 				listen = new TcpListener(IPAddress.Any, Port);
 				listen.Server.NoDelay = true;
 				listen.Start();
+				Port = ((IPEndPoint)listen.LocalEndpoint).Port;
 				IsRunning = true;
 				while (true)
 				{

@@ -50,6 +50,24 @@ namespace MineRia.Tests
         }
 
         [Fact]
+        public void TcpServerWithDefaultPortReportsItAndRestarts()
+        {
+            using (BLTcpServer server = new BLTcpServer())
+            {
+                for (int round = 0; round < 2; round++)
+                {
+                    server.Start();
+                    Assert.True(TestSupport.WaitFor(() => server.IsRunning));
+                    using (BLTcpClient client = new BLTcpClient())
+                    {
+                        Assert.True(client.Connect(server.Port), client.LastError);
+                    }
+                    server.Stop();
+                }
+            }
+        }
+
+        [Fact]
         public void TcpConnectToAClosedPortFails()
         {
             using (BLTcpClient client = new BLTcpClient())
