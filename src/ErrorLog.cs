@@ -112,7 +112,7 @@ namespace MineRia
         /// <summary>
         /// Opens the writer in append mode; when the computed name differs from the open one (after
         /// midnight or a PID setting change), the old writer is closed and a new file started. Any
-        /// failure is swallowed and leaves m_writer as it was.
+        /// failure is swallowed; when the new file can't be opened, m_writer is left null.
         /// </summary>
         static void createLogFile()
         {
@@ -140,6 +140,7 @@ namespace MineRia
                     {
                         m_writer.Flush();
                         m_writer.Close();
+                        m_writer = null;
 
                         m_writer = new StreamWriter(strLogFilePath + strLogFile, true);
                         m_logFile = strLogFile;
@@ -757,15 +758,19 @@ namespace MineRia
                             m_nEmailErrCount = 1;
                         }
 
-                        // save to file if turned on
-                        createLogFile();
-
-                        // write out log
-                        if (m_writer != null)
+                        // the writer is shared with Log, so it is used under Log's lock
+                        lock (m_msgsList.SyncRoot)
                         {
-                            strMsg = DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToString("H:mm:ss") + " " + strMsg;
-                            m_writer.WriteLine(strMsg);
-                            m_writer.Flush();
+                            // save to file if turned on
+                            createLogFile();
+
+                            // write out log
+                            if (m_writer != null)
+                            {
+                                strMsg = DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToString("H:mm:ss") + " " + strMsg;
+                                m_writer.WriteLine(strMsg);
+                                m_writer.Flush();
+                            }
                         }
                     }
                 }
@@ -780,7 +785,15 @@ namespace MineRia
 
         static void bkwkr_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // nothing to do when done
+            // a message queued after the worker found the queue empty, while it was still busy,
+            // is sent by a new run
+            lock (m_msgsList.SyncRoot)
+            {
+                if (m_bkwrMail != null && !m_bkwrMail.IsBusy && m_smtpList.Count > 0)
+                {
+                    m_bkwrMail.RunWorkerAsync();
+                }
+            }
         }
 
 

@@ -116,8 +116,13 @@ namespace MineRia
             {
                 // Create an instance of the channel sink provider that matches the
                 // channels that the server has established. 
-                System.Runtime.Remoting.Channels.Http.HttpChannel channel = new HttpChannel(0);
-                ChannelServices.RegisterChannel(channel, false);
+                // The channel is registered once per process; later calls reuse it.
+                System.Runtime.Remoting.Channels.Http.HttpChannel channel = ChannelServices.GetChannel("http") as HttpChannel;
+                if (channel == null)
+                {
+                    channel = new HttpChannel(0);
+                    ChannelServices.RegisterChannel(channel, false);
+                }
                 return RemotingServices.Connect(remoteType, @"http://" + ipAddress + ":" + port.ToString() + "/" + serverName);
             }
             catch (Exception e)

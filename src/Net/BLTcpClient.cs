@@ -297,10 +297,8 @@ namespace MineRia.Net
 								// start SSL
 								sslStream = new SslStream(Client.GetStream());
 
-								// authenticate server
-								string		serverName = ipAddress.ToString();
-								// The server name used for certificate checking is the IP address,
-								// not hostName.
+								// authenticate server; the certificate is checked against hostName
+								string		serverName = hostName;
 								sslStream.AuthenticateAsClient(serverName);
 
 								// log in to POP3 server
@@ -323,6 +321,11 @@ namespace MineRia.Net
 
 								// see if connection succeeded
 								nBytesRead = sslStream.Read(tBuffer, 0, tBuffer.Length);
+								string		strReply = System.Text.Encoding.ASCII.GetString(tBuffer, 0, nBytesRead);
+								if (!strReply.StartsWith("+OK"))
+								{
+									throw new Exception(strReply.Trim());
+								}
 							}
 							else
 							{
@@ -337,6 +340,13 @@ namespace MineRia.Net
 							// return IP Address and port; help caller with knowing connection params
 							Host = hostName;
 							Port = port;
+
+							// the reader ends when a connection is closed; start it again for this one
+							if (readThread != null && !readThread.IsAlive)
+							{
+								readThread = new Thread(ReadDataStream);
+								readThread.Start();
+							}
 
 							// return success
 							return true;
@@ -471,14 +481,15 @@ namespace MineRia.Net
 					}
 				}
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
+				LastError = "Read failed - " + e.Message;
 			}
 			finally
 			{
-				// Always runs on thread exit, so Disconnected can fire here and again from
-				// Disconnect.
-				if (_disconnected != null)
+				// Fires only while the reader still holds the connection; Disconnect has fired
+				// it already when it closed the client.
+				if (_disconnected != null && Client != null)
 				{
 					_disconnected(this, new DisconnectedEventArgs() { Client = this });
 				}

@@ -101,8 +101,8 @@ namespace MineRia.Net
 				{
 					if (stream.CanWrite)
 					{
-						// A negative length takes data.Length as the byte count.
-						long count = length < 0 ? data.Length : length;
+						// A negative length takes the rest of data after offset as the byte count.
+						long count = length < 0 ? data.Length - offset : length;
 						stream.Write(Header, 0, Header.Length);
 						// BitConverter writes the length in host byte order. A 5-byte payload on a
 						// little-endian host gets 05 00 00 00 00 00 00 00.

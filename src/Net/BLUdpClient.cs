@@ -154,6 +154,7 @@ namespace MineRia.Net
                     }
 
                     // connect to server
+                    udpClient.Close();
                     udpClient = new UDPClientImpl(port);
                     udpClient.Connect(endpoint);
                     if (udpClient.Connected)

@@ -44,6 +44,11 @@ namespace MineRia.Tests
                 Assert.True(TestSupport.WaitFor(() => { lock (atClient) return atClient.Count == expected.Length; }));
                 Assert.Equal(expected, atClient.ToArray());
 
+                lock (atClient) atClient.Clear();
+                Assert.True(server.Send(serverSide.Client, Encoding.ASCII.GetBytes("xabc"), 1));
+                Assert.True(TestSupport.WaitFor(() => { lock (atClient) return atClient.Count == expected.Length; }));
+                Assert.Equal(expected, atClient.ToArray());
+
                 client.Disconnect();
                 Assert.True(disconnected.Wait(5000));
             }
@@ -53,16 +58,24 @@ namespace MineRia.Tests
         public void TcpServerWithDefaultPortReportsItAndRestarts()
         {
             using (BLTcpServer server = new BLTcpServer())
+            using (BLTcpClient client = new BLTcpClient())
             {
-                for (int round = 0; round < 2; round++)
+                BLTcpClient serverSide = null;
+                int received = 0;
+                server.Connected += (s, e) => serverSide = e.Client;
+                client.DataAvailable += (s, d) => Interlocked.Add(ref received, d.Data.Length);
+                for (int round = 1; round <= 2; round++)
                 {
                     server.Start();
                     Assert.True(TestSupport.WaitFor(() => server.IsRunning));
-                    using (BLTcpClient client = new BLTcpClient())
-                    {
-                        Assert.True(client.Connect(server.Port), client.LastError);
-                    }
+                    // the same client reconnects after the server closed its connection
+                    Assert.True(client.Connect(server.Port), client.LastError);
+                    Assert.True(TestSupport.WaitFor(() => serverSide != null));
+                    Assert.True(server.Send(serverSide.Client, new byte[1]));
+                    Assert.True(TestSupport.WaitFor(() => received == round * (server.Header.Length + 9)));
+                    serverSide = null;
                     server.Stop();
+                    Assert.True(TestSupport.WaitFor(() => !client.IsConnected));
                 }
             }
         }
@@ -77,19 +90,24 @@ namespace MineRia.Tests
             }
         }
 
-        [Theory]
-        [InlineData("pop3secret", "+OK")]
-        [InlineData("wrong", "-ERR")]
-        public void Pop3LoginOverSslServesLaterCommands(string password, string reply)
+        [Fact]
+        public void Pop3LoginOverSslServesLaterCommandsAndRefusesAWrongPassword()
         {
-            using (BLTcpClient client = new BLTcpClient { Username = "tester", Password = password, ReceiveTimeout = 10000 })
+            using (BLTcpClient client = new BLTcpClient { Username = "tester", Password = "pop3secret", ReceiveTimeout = 10000 })
             {
                 StringBuilder text = new StringBuilder();
                 client.DataAvailable += (s, d) => { lock (text) text.Append(Encoding.ASCII.GetString(d.Data)); };
-                Assert.True(client.Connect("127.0.0.1", 995), client.LastError);
+                // the server's certificate names the host, not its address
+                Assert.True(client.Connect("localhost", 995), client.LastError);
                 Assert.True(client.Send(Encoding.ASCII.GetBytes("STAT\r\n")));
                 Assert.True(TestSupport.WaitFor(() => { lock (text) return text.ToString().EndsWith("\r\n"); }));
-                Assert.StartsWith(reply, text.ToString());
+                Assert.StartsWith("+OK", text.ToString());
+            }
+
+            using (BLTcpClient client = new BLTcpClient { Username = "tester", Password = "wrong", ReceiveTimeout = 10000 })
+            {
+                Assert.False(client.Connect("localhost", 995));
+                Assert.Contains("-ERR", client.LastError);
             }
         }
 

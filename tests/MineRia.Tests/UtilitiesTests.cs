@@ -123,6 +123,8 @@ namespace MineRia.Tests
 
                 RemoteEcho echo = (RemoteEcho)Utilities.GetRemoteServer(typeof(RemoteEcho), "127.0.0.1", port, "echo");
                 Assert.Equal("hi@server", echo.Where("hi"));
+                echo = (RemoteEcho)Utilities.GetRemoteServer(typeof(RemoteEcho), "127.0.0.1", port, "echo");
+                Assert.Equal("again@server", echo.Where("again"));
             }
             finally
             {
