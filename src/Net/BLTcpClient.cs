@@ -23,7 +23,6 @@ namespace MineRia.Net
 	public class BLTcpClient : BLClient
 	{
 		public EventHandler<DataAvailableEventArgs>	DataAvailable;
-		private EventHandler<DisconnectedEventArgs>	_disconnected;
         public System.Net.Sockets.TcpClient     Client { get; private set; }
 		private byte[]			receiveBuffer;
 		private object			receiveLock = new object();
@@ -110,35 +109,7 @@ namespace MineRia.Net
 		}
 
 
-		public event EventHandler<DisconnectedEventArgs> Disconnected
-		{ 
-			// Lock-free add: retries the CompareExchange until no other thread changed the
-			// delegate between the read and the swap.
-			add
-			{
-				EventHandler<DisconnectedEventArgs> original = this._disconnected;
-				EventHandler<DisconnectedEventArgs> current;
-				do
-				{
-                    current = original;
-                    EventHandler<DisconnectedEventArgs> d = (EventHandler<DisconnectedEventArgs>)Delegate.Combine(current, value);
-                    original = System.Threading.Interlocked.CompareExchange<EventHandler<DisconnectedEventArgs>>(ref this._disconnected, d, current);
-				}
-				while (original != current);
-			}
-			remove
-			{
-				EventHandler<DisconnectedEventArgs> original = this._disconnected;
-				EventHandler<DisconnectedEventArgs> current;
-				do
-				{
-                    current = original;
-                    EventHandler<DisconnectedEventArgs> d = (EventHandler<DisconnectedEventArgs>)Delegate.Remove(current, value);
-                    original = System.Threading.Interlocked.CompareExchange<EventHandler<DisconnectedEventArgs>>(ref this._disconnected, d, current);
-				}
-				while (original != current);
-			}
-		}
+		public event EventHandler<DisconnectedEventArgs> Disconnected;
 		
 
 
@@ -221,9 +192,9 @@ namespace MineRia.Net
                     if (Client != null && Client.Connected)
                     {
                         // fire disonnect event
-                        if (_disconnected != null)
+                        if (Disconnected != null)
                         {
-                            _disconnected(this, new DisconnectedEventArgs() { Client = this });
+                            Disconnected(this, new DisconnectedEventArgs() { Client = this });
                         }
 
                         Client.Close();
@@ -489,9 +460,9 @@ namespace MineRia.Net
 			{
 				// Fires only while the reader still holds the connection; Disconnect has fired
 				// it already when it closed the client.
-				if (_disconnected != null && Client != null)
+				if (Disconnected != null && Client != null)
 				{
-					_disconnected(this, new DisconnectedEventArgs() { Client = this });
+					Disconnected(this, new DisconnectedEventArgs() { Client = this });
 				}
 
                 if (Client != null)
