@@ -269,8 +269,7 @@ namespace MineRia.Net
 								sslStream = new SslStream(Client.GetStream());
 
 								// authenticate server; the certificate is checked against hostName
-								string		serverName = hostName;
-								sslStream.AuthenticateAsClient(serverName);
+								sslStream.AuthenticateAsClient(hostName);
 
 								// log in to POP3 server
 								byte[]		tBuffer = new byte[2048];
