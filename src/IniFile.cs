@@ -78,7 +78,6 @@ namespace MineRia
             string strValue = this.readValueString(strSection, strSetting, ms_strNull);
             if (strValue == ms_strNull)
             {
-                dtDefault.ToString();
                 return (dtDefault);
             }
             else
@@ -96,7 +95,6 @@ namespace MineRia
         /// </summary>
         public string ReadValue(string strSection, string strSetting, string strDefault)
         {
-            string strReturn;
             string strValue = this.readValueString(strSection, strSetting, ms_strNull);
             if (strValue == ms_strNull)
             {
@@ -104,8 +102,7 @@ namespace MineRia
             }
             else
             {
-                strReturn = strValue;
-                return strReturn;
+                return strValue;
             }
         }
 
@@ -119,7 +116,6 @@ namespace MineRia
             string strValue = this.readValueString(strSection, strSetting, ms_strNull);
             if (strValue == ms_strNull)
             {
-                bDefault.ToString();
                 return (bDefault);
             }
             else
@@ -141,7 +137,6 @@ namespace MineRia
             string strValue = this.readValueString(strSection, strSetting, ms_strNull);
             if (strValue == ms_strNull)
             {
-                nDefault.ToString();
                 return (nDefault);
             }
             else
@@ -162,7 +157,6 @@ namespace MineRia
             string strValue = this.readValueString(strSection, strSetting, ms_strNull);
             if (strValue == ms_strNull)
             {
-                rDefault.ToString();
                 return (rDefault);
             }
             else
@@ -205,7 +199,6 @@ namespace MineRia
         /// </summary>
         public string ReadValueSaveIfMissing(string strSection, string strSetting, string strDefault)
         {
-            string strReturn;
             string strValue = this.readValueString(strSection, strSetting, ms_strNull);
             if (strValue == ms_strNull)
             {
@@ -216,8 +209,7 @@ namespace MineRia
             }
             else
             {
-                strReturn = strValue;
-                return strReturn;
+                return strValue;
             }
         }
 
