@@ -135,8 +135,7 @@ namespace MineRia
 			try
 			{
 				XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
-				T toReturn = (T)xmlSerializer.Deserialize(stream);
-				return toReturn;
+				return (T)xmlSerializer.Deserialize(stream);
 			}
 			catch (Exception exc)
 			{
@@ -153,8 +152,7 @@ namespace MineRia
 				XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
 				using (StringReader stringReader = new StringReader(str))
 				{
-					T toReturn = (T)xmlSerializer.Deserialize(stringReader);
-					return toReturn;
+					return (T)xmlSerializer.Deserialize(stringReader);
 				}
 			}
 			catch (Exception exc)
