@@ -206,8 +206,7 @@ namespace MineRia
 			{
 				FileVersionInfo  myFileVersionInfo;
 				myFileVersionInfo = FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetEntryAssembly().Location);
-				string strVersion = myFileVersionInfo.ProductVersion.ToString();
-				return strVersion;
+				return myFileVersionInfo.ProductVersion.ToString();
 			}
 		}
 
