@@ -786,7 +786,7 @@ namespace MineRia
         static void bkwkr_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // a message queued after the worker found the queue empty, while it was still busy,
-            // is sent by a new run
+            // is sent by a new run; Log's lock keeps Log from starting the worker at the same time
             lock (m_msgsList.SyncRoot)
             {
                 if (m_bkwrMail != null && !m_bkwrMail.IsBusy && m_smtpList.Count > 0)
